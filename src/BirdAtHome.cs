@@ -130,8 +130,7 @@ public class BirdAtHome : MonoBehaviour
         }
         if (other.gameObject.CompareTag("Finish"))
         {
-            // Reads the key "Mylevel", spelled differently from "MyLevel" used elsewhere.
-            SceneManager.LoadScene(PlayerPrefs.GetInt("Mylevel") + 1);
+            SceneManager.LoadScene(PlayerPrefs.GetInt("MyLevel") + 1);
         }
         if (other.gameObject.CompareTag("CheckPoint"))
         {

@@ -23,6 +23,7 @@ public class CheckPointController : MonoBehaviour {
 		if (!checkPoint) {
 			TextoCheckPoint.SetActive(true);
 			checkPoint = true;
+			StartCoroutine(CheckPointFade());
 		}
 	}
 

@@ -704,8 +704,8 @@ public abstract class GameFlow_Template : MonoBehaviour
         waittime = 0;
         Trace.Log("GF: Esperando Plugins...");
         // The splash waits for all of these, polled once per frame, including a GDPR answer on the
-        // profile. While that answer stays None the menu is never reached.
-        while (!animationFinished || !childFinished || !Toast.initializated || !PopUp_Template.initializated || !Localization.Initilized || i.Profile.GDPRAnswer == GDPRPRofileEnum.None)
+        // profile. While that answer stays NoAnswer the menu is never reached.
+        while (!animationFinished || !childFinished || !Toast.initializated || !PopUp_Template.initializated || !Localization.Initilized || i.Profile.GDPRAnswer == GDPRAnswerEnum.NoAnswer)
             yield return null;
 
         if (WaitAfterAnimation > 0f)

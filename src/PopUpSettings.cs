@@ -121,8 +121,7 @@ public class PopUpSettings : ScriptableObject
         int aliasCounter = 0;
         for (int j = 0; j < Presets.Count; j++)
         {
-            // At index 0 the entry is not skipped, so it counts against its own name.
-            if (index > 0)
+            if (index >= 0)
                 if (Presets[index]==Presets[j])
                 {
                     continue;
@@ -159,7 +158,7 @@ public class PopUpSettings : ScriptableObject
         int aliasCounter = 0;
         for (int j = 0; j < Prefabs.Count; j++)
         {
-            if (index > 0)
+            if (index >= 0)
                 if (Prefabs[index] == Prefabs[j])
                 {
                     continue;

@@ -93,6 +93,7 @@ public abstract class Profile_Template : Data<Profile>
         Settings = new PlayerConfig();
         LevelHistory = new List<LevelProfile>();
         this.VersionCode = version;
+        Currency = new SerializedCurrencyDictionary();
         this.Quests = new QuestProfile();
         _NextGiftIndex = 0;
         CookiesSeen = false;
@@ -114,6 +115,7 @@ public abstract class Profile_Template : Data<Profile>
             LevelHistory.Add(new LevelProfile(level));
         }
         this.VersionCode = version;
+        Currency = new SerializedCurrencyDictionary();
         this.Quests = new QuestProfile();
         _NextGiftIndex = 0;
         CookiesSeen = false;

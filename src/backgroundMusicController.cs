@@ -44,9 +44,13 @@ public class backgroundMusicController : MonoBehaviour {
 	}
 
 	public void PauseMusic(){
+		MusicBackground.Pause();
+		pause = true;
 	}
 
 	public void ResumeMusic(){
+		MusicBackground.UnPause();
+		pause = false;
 	}
 
 	/// <summary>
