@@ -1,0 +1,9 @@
+/// <summary>
+/// The three kinds of ad the Ad_ components load.
+/// </summary>
+public enum Ad_Type
+{
+    Banner,
+    Interstitial,
+    Rewarded
+}

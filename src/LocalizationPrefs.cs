@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset configuring the localization.
+/// </summary>
+public class LocalizationPrefs : ScriptableObject
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Asset configuring the toasts.
+/// </summary>
+public class ToastSettings : ScriptableObject
+{
+}
