@@ -27,13 +27,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
-			loaded = Application.internetReachability != NetworkReachability.NotReachable;
-			Debug.Log("AdMob stand-in: banner " + adUnitId + " (" + adSize.Width + "x" + adSize.Height + ", " + position + ")"
-				+ (loaded ? " loaded" : " failed to load (no network)"));
-			if (loaded)
-				OnAdLoaded?.Invoke(this, EventArgs.Empty);
-			else
-				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+			AdFailedToLoadEventArgs.Fill(this, "banner " + adUnitId + " (" + adSize.Width + "x" + adSize.Height + ", " + position + ")", filled => loaded = filled, OnAdLoaded, OnAdFailedToLoad);
 		}
 
 		public void Show()

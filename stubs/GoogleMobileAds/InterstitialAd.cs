@@ -20,12 +20,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
-			loaded = Application.internetReachability != NetworkReachability.NotReachable;
-			Debug.Log("AdMob stand-in: interstitial " + adUnitId + (loaded ? " loaded" : " failed to load (no network)"));
-			if (loaded)
-				OnAdLoaded?.Invoke(this, EventArgs.Empty);
-			else
-				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+			AdFailedToLoadEventArgs.Fill(this, "interstitial " + adUnitId, filled => loaded = filled, OnAdLoaded, OnAdFailedToLoad);
 		}
 
 		public bool IsLoaded() => loaded;

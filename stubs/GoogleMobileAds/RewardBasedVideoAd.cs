@@ -22,18 +22,10 @@ namespace GoogleMobileAds.Api
 
 		RewardBasedVideoAd() { }
 
-		/// <summary>Replaces Instance with a fresh, unloaded one with no handlers (for tests).</summary>
-		public static void Reset() => Instance = new RewardBasedVideoAd();
-
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			this.adUnitId = adUnitId;
-			loaded = Application.internetReachability != NetworkReachability.NotReachable;
-			Debug.Log("AdMob stand-in: rewarded " + adUnitId + (loaded ? " loaded" : " failed to load (no network)"));
-			if (loaded)
-				OnAdLoaded?.Invoke(this, EventArgs.Empty);
-			else
-				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
+			AdFailedToLoadEventArgs.Fill(this, "rewarded " + adUnitId, filled => loaded = filled, OnAdLoaded, OnAdFailedToLoad);
 		}
 
 		public bool IsLoaded() => loaded;
