@@ -139,10 +139,6 @@ namespace UnityEngine
             Advance(co);
             return co;
         }
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (var co in coroutines) if (co.owner == owner) co.done = true;
-        }
         static void Advance(Coroutine co)
         {
             try
@@ -176,11 +172,7 @@ namespace UnityEngine
         }
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
+            invokes.RemoveAll(i => i.owner == owner && i.method == method);
         }
 
         // ---- scenes ----
@@ -228,7 +220,6 @@ namespace UnityEngine
         internal static void Frame(float dt)
         {
             FrameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += dt;
@@ -252,7 +243,7 @@ namespace UnityEngine
             {
                 if (!inv.owner) { invokes.Remove(inv); continue; }
                 if (Time.time < inv.at || !inv.owner.gameObject.activeInHierarchy) continue;
-                if (inv.rate > 0) inv.at += inv.rate; else invokes.Remove(inv);
+                inv.at += inv.rate;
                 Send(inv.owner, inv.method);
             }
             foreach (Coroutine co in coroutines.ToList())
@@ -277,7 +268,7 @@ namespace UnityEngine
             pendingScene = -1; pendingOp = null; building = false;
             FrameCount = 0; PointerDownFrame = -1; PointerHeld = false; FixedAccumulator = 0;
             Active = default(Scene);
-            Time.time = Time.realtimeSinceStartup = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.realtimeSinceStartup = Time.deltaTime = 0;
             Time.timeScale = 1;
             SceneManager.ClearListeners();
             Physics2D.Reset();
@@ -315,7 +306,6 @@ namespace UnityEngine
     public static class EngineHost
     {
         public const float FrameTime = 1f / 60f;
-        public static int FrameCount { get { return Engine.FrameCount; } }
 
         /// <summary>A fresh engine: no objects, scenes or time, saves in the given folder, and the
         /// game's static state as after a domain reload.</summary>
@@ -359,12 +349,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get { return Engine.FrameCount; } }
     }
 
     public static class Input
@@ -408,17 +396,10 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return !predicate(); } }
     }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0.9f; } }
     }
 }
 
@@ -430,8 +411,6 @@ namespace UnityEngine.SceneManagement
         public string name { get; }
         public int buildIndex { get; }
         internal Scene(string name, int buildIndex, int handle) { this.name = name; this.buildIndex = buildIndex; this.handle = handle; }
-        public bool IsValid() { return name != null; }
-        public bool isLoaded { get { return handle != 0 && handle == Engine.Active.handle; } }
     }
 
     public static class SceneManager
@@ -439,7 +418,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, Scene> activeSceneChanged;
         internal static void RaiseActiveSceneChanged(Scene previous, Scene next) { activeSceneChanged?.Invoke(previous, next); }
         internal static void ClearListeners() { activeSceneChanged = null; }
-        public static int sceneCountInBuildSettings { get { return Engine.BuildList.Count; } }
         public static Scene GetActiveScene() { return Engine.Active; }
         public static Scene GetSceneByBuildIndex(int buildIndex) { return Engine.SceneAt(buildIndex); }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(sceneBuildIndex, false); }

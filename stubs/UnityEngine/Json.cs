@@ -30,7 +30,6 @@ namespace UnityEngine
         {
             return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
         }
-        public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
         public static void FromJsonOverwrite(string json, object objectToOverwrite) { JsonConvert.PopulateObject(json, objectToOverwrite, settings); }
 
         /// <summary>Unity's rules: public or [SerializeField] fields, not [NonSerialized], readonly,

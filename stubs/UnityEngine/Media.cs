@@ -36,7 +36,6 @@ namespace UnityEngine
         public void Stop() { playing = false; paused = false; time = 0; }
         public void Pause() { paused = true; }
         public void UnPause() { paused = false; }
-        public void PlayOneShot(AudioClip oneShot) { }
 
         internal override void EngineTick(float dt)
         {

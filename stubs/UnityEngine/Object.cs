@@ -27,7 +27,6 @@ namespace UnityEngine
 
         /// <summary>Destroyed at the end of the frame, as in Unity.</summary>
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
         public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0f); }
         public static void DontDestroyOnLoad(Object target)
         {
@@ -45,7 +44,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject Instantiate(GameObject original) { return Instantiate(original, null); }
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             var map = new Dictionary<object, object>();
@@ -53,8 +51,7 @@ namespace UnityEngine
             clone.name = original.name + "(Clone)";
             foreach (var pair in map.ToList())
                 if (pair.Value is Component c) Engine.RemapFields(c, map);
-            if (parent) clone.transform.SetParent(parent, false);
-            else clone.transform.localPosition = original.transform.position;
+            clone.transform.SetParent(parent, false);
             Engine.Awaken(clone);
             return clone;
         }
@@ -170,7 +167,6 @@ namespace UnityEngine
         public bool CompareTag(string t) { return gameObject.CompareTag(t); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         internal Component Clone()
         {
             var c = (Component)MemberwiseClone();
@@ -187,19 +183,14 @@ namespace UnityEngine
     {
         bool _enabled = true;
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }
 
     public class Transform : Component, IEnumerable
@@ -210,7 +201,7 @@ namespace UnityEngine
         public Vector3 eulerAngles;
 
         internal void ResetHierarchy() { _parent = null; _children = new List<Transform>(); }
-        public Transform parent { get { return _parent; } set { SetParent(value); } }
+        public Transform parent { get { return _parent; } }
         public Transform root { get { return _parent == null ? this : _parent.root; } }
         public int childCount { get { return _children.Count; } }
         public Transform GetChild(int index) { return _children[index]; }
@@ -225,7 +216,6 @@ namespace UnityEngine
             set { _local = _parent == null ? value : value - _parent.position; }
         }
         public void Rotate(Vector3 euler) { eulerAngles += euler; }
-        public Transform Find(string n) { return _children.FirstOrDefault(c => c.gameObject.name == n); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
