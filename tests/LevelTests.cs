@@ -54,6 +54,8 @@ public class LevelTests : GameTest
         EngineHost.Step();
         Assert.Equal("3", Find("Score").GetComponent<Text>().text);
         Assert.Equal("1", Find("LevelNumber").GetComponent<Text>().text);
+        AudioSource music = Find("BackgroundMusic").GetComponent<AudioSource>();
+        Assert.False(music.isPlaying, "the finish pauses the music");
         Image clock = Find("Clock").GetComponent<Image>();
         EngineHost.Run(2);
         Assert.InRange(clock.fillAmount, 0.4f, 0.6f);
@@ -61,6 +63,7 @@ public class LevelTests : GameTest
         Assert.Equal("Level1", ActiveScene);
         Assert.True(RunUntil(() => ActiveScene == "Level2", 0.6f));
         Assert.Equal(1, PlayerPrefs.GetInt("MyLevel"));
+        Assert.True(music.isPlaying, "the next level's music plays");
     }
 
     [Fact]

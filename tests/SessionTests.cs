@@ -13,6 +13,7 @@ public class SessionTests : GameTest
     {
         BootToMenu();
         Flow.Profile.LevelHistory.AddRange(new[] { Won(1), Won(2) });
+        Assert.True(RunUntil(() => AdManager_Template.i.Interstitial_isLoaded, 5));
         int n = Log.Count;
         Flow.GoToGame();
         Assert.False(Flow.CurrentSession.NewSession);
