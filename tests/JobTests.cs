@@ -4,8 +4,9 @@ using Xunit;
 public class BootTests : GameTest
 {
     [Fact]
-    public void ConsentIsAskedOnceAndTheAnswerKept()
+    public void ConsentIsAskedOnceAndTheAnswerKeptWithTheStoredLevel()
     {
+        PlayerPrefs.SetInt("MyLevel", 3); // left from an earlier install: a new profile starts at level 0
         EngineHost.Boot();
         EngineHost.Run(5);
         Assert.Equal("Splash", ActiveScene);
@@ -13,11 +14,14 @@ public class BootTests : GameTest
 
         Find("PopUp").GetComponent<PopUp>().Accept();
         Assert.True(RunUntil(() => ActiveScene == "Menu", 5));
+        Assert.Equal(0, PlayerPrefs.GetInt("MyLevel"));
+        Find("DebugLevel").GetComponent<debugLevel>().LevelUp();
         EngineHost.Quit();
 
         Restart();
         BootToMenu();
         Assert.Single(Log.FindAll(l => l == "PopUp: Mostrando GDPR"));
         Assert.Equal(GDPRAnswerEnum.Accepted, GameFlow.i.Profile.GDPRAnswer);
+        Assert.Equal(1, PlayerPrefs.GetInt("MyLevel"));
     }
 }
