@@ -27,7 +27,7 @@ namespace UnityEngine
         static List<Component> pendingAwake = new List<Component>();
         static List<Coroutine> coroutines = new List<Coroutine>();
         static List<Invocation> invokes = new List<Invocation>();
-        static List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        static List<Object> destroyQueue = new List<Object>();
         static int pendingScene = -1, pendingFrame;
         static AsyncOperation pendingOp;
         static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
@@ -91,9 +91,9 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in All<MonoBehaviour>()) if (mb.awoken) Send(mb, method, args);
         }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
-            if (obj) destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            if (obj) destroyQueue.Add(obj);
         }
         internal static void DestroyNow(Object obj)
         {
@@ -256,8 +256,9 @@ namespace UnityEngine
                 if (mb.started && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Send(mb, "LateUpdate");
             foreach (Component c in All<Component>()) c.EngineTick(Time.deltaTime);
             Camera.CheckVisibility();
-            foreach (var entry in destroyQueue.ToList())
-                if (Time.time >= entry.Value) { destroyQueue.Remove(entry); DestroyNow(entry.Key); }
+            List<Object> destroyed = destroyQueue;
+            destroyQueue = new List<Object>();
+            foreach (Object obj in destroyed) DestroyNow(obj);
         }
 
         internal static void Reset()

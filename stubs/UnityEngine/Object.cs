@@ -26,8 +26,8 @@ namespace UnityEngine
         public override string ToString() { return name; }
 
         /// <summary>Destroyed at the end of the frame, as in Unity.</summary>
-        public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
-        public static void DestroyObject(Object obj) { Engine.Destroy(obj, 0f); }
+        public static void Destroy(Object obj) { Engine.Destroy(obj); }
+        public static void DestroyObject(Object obj) { Engine.Destroy(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
