@@ -91,21 +91,24 @@ public class GameControl : MonoBehaviour
     }
 
     /// <summary>
-    /// 3, 2, 1 a second each with taps blocked, then the stuck checks start again.
+    /// 3, 2, 1 a real second each with taps blocked and the game's time stopped, then time runs
+    /// again and the stuck checks start again.
     /// </summary>
     IEnumerator _countDown()
     {
         rateUp = true;
+        Time.timeScale = 0;
         if (countDownPopUp != null)
             countDownPopUp.SetActive(true);
         for (int n = 3; n > 0; n--)
         {
             if (countDownText != null)
                 countDownText.text = n.ToString();
-            yield return new WaitForSeconds(1f);
+            yield return new WaitForSecondsRealtime(1f);
         }
         if (countDownPopUp != null)
             countDownPopUp.SetActive(false);
+        Time.timeScale = 1;
         rateUp = false;
         countDown = null;
         if (bird != null)

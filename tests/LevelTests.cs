@@ -109,8 +109,10 @@ public class LevelTests : GameTest
         EngineHost.Run(2.9f);
         Assert.True(Active("CountDown"));
         Assert.False(Active("GameOverPanel"));
+        Assert.InRange(BirdPosition.x, 32, 32.2f);
         Assert.True(RunUntil(() => !Active("CountDown"), 0.2f));
-        Assert.True(RunUntil(() => Active("GameOverPanel"), 1.5f), "the stuck checks restart after the countdown");
+        Assert.True(RunUntil(() => Active("GameOverPanel"), 3), "the bird runs on and the stuck checks restart after the countdown");
+        Assert.InRange(BirdPosition.x, 43.5f, 44);
     }
 
     [Fact]
