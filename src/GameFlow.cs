@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 
 /// <summary>
 /// The game's flow: its scene names and first-run settings on top of GameFlow_Template.
@@ -25,11 +26,37 @@ public class GameFlow : GameFlow_Template
     }
 
     /// <summary>
-    /// The game has nothing of its own to set up before the menu.
+    /// The splash interstitial is shown before the menu once the ads are initialized (the GDPR
+    /// answer given), unless the profile has NoAds.
     /// </summary>
     protected override void Initialize(Action ReadyToChangeToMenu)
     {
-        ReadyToChangeToMenu();
+        StartCoroutine(_splashInterstitial(ReadyToChangeToMenu));
+    }
+
+    IEnumerator _splashInterstitial(Action ReadyToChangeToMenu)
+    {
+        yield return new WaitUntil(() => Profile.GDPRAnswer != GDPRAnswerEnum.NoAnswer);
+        if (Profile.NoAds)
+        {
+            ReadyToChangeToMenu();
+            yield break;
+        }
+        splashScreen_interstital_callbackReciever reciever = new splashScreen_interstital_callbackReciever();
+        GenericHandler done = () =>
+        {
+            AdManager_Template.i.OnInterstitialLoaded_Splash -= reciever.internalInterstitialLoadedListener;
+            AdManager_Template.i.OnInterstitialClosed_Splash -= reciever.internalInterstitialClosedListener;
+            AdManager_Template.i.OnInterstitialFailedToLoad_Splash -= reciever.internalInterstitialFailedToLoadListener;
+            ReadyToChangeToMenu();
+        };
+        reciever.OnInterstitialLoaded = AdManager_Template.i.ShowSplashInterstitial;
+        reciever.OnInterstitialClosed = done;
+        reciever.OnInterstitialFailedToLoad = done;
+        AdManager_Template.i.OnInterstitialLoaded_Splash += reciever.internalInterstitialLoadedListener;
+        AdManager_Template.i.OnInterstitialClosed_Splash += reciever.internalInterstitialClosedListener;
+        AdManager_Template.i.OnInterstitialFailedToLoad_Splash += reciever.internalInterstitialFailedToLoadListener;
+        AdManager_Template.i.ShowAddOnSplash();
     }
 
     /// <summary>

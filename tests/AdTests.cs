@@ -62,6 +62,21 @@ public class AdTests : GameTest
     }
 
     [Fact]
+    public void TheSplashInterstitialIsShownBeforeTheMenuAndOfflineTheMenuIsStillReached()
+    {
+        BootToMenu();
+        int loaded = Log.IndexOf("AdMob stand-in: interstitial splash-interstitial-unit loaded");
+        int shown = Log.IndexOf("AdMob stand-in: interstitial splash-interstitial-unit shown");
+        Assert.True(0 <= loaded && loaded < shown && shown < Log.IndexOf("GF: Cargando Escena: Menu"));
+
+        Restart();
+        EngineHost.SetReachability(NetworkReachability.NotReachable);
+        BootToMenu();
+        Assert.Contains("AdMob stand-in: interstitial splash-interstitial-unit failed to load (no network)", Log);
+        Assert.Single(Log.FindAll(l => l.EndsWith("splash-interstitial-unit shown")));
+    }
+
+    [Fact]
     public void NoAdsStopsEveryLoadFromTheStart()
     {
         BootToMenu();
