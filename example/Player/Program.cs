@@ -51,7 +51,7 @@ public static class Program
                 break;
             case "pause": EngineHost.Pause(true); break;
             case "resume": EngineHost.Pause(false); break;
-            case "show": Show(words[1]); break;
+            case "show": Show(string.Join(" ", words.Skip(1))); break;
             default: Console.WriteLine("? commands: wait S, tap, hold S, click OBJECT METHOD [ARG], back, network on|off, pause, resume, show OBJECT, quit"); break;
         }
     }
@@ -69,7 +69,9 @@ public static class Program
             object[] values = m.GetParameters().Select((p, i) =>
                 i < args.Length ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture))
                 : p.HasDefaultValue ? p.DefaultValue : null).ToArray();
-            m.Invoke(mb, values);
+            // An exception thrown by the button's method is logged and play goes on, as in Unity.
+            try { m.Invoke(mb, values); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             return;
         }
         Console.WriteLine("? " + objectName + " has no method " + method);
@@ -89,6 +91,10 @@ public static class Program
         if (image != null) Console.Write(", fill " + image.fillAmount.ToString("F2") + ", sprite " + (image.sprite != null ? image.sprite.name : "none"));
         CanvasGroup group = go.GetComponent<CanvasGroup>();
         if (group != null) Console.Write(", alpha " + group.alpha.ToString("F1"));
+        AudioSource audio = go.GetComponent<AudioSource>();
+        // A paused source keeps its time; a stopped one is back at 0.
+        if (audio != null) Console.Write(", clip " + (audio.clip != null ? audio.clip.name : "none") + " " + (audio.isPlaying ? "playing" : audio.time > 0 ? "paused" : "stopped") + ", volume " + audio.volume.ToString("F1"));
+        if (go.transform.eulerAngles.z != 0) Console.Write(", rotation z " + go.transform.eulerAngles.z.ToString("F1"));
         Console.WriteLine();
     }
 }
