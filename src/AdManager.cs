@@ -244,11 +244,11 @@ public class AdManager : AdManager_Template
     }
 
     /// <summary>
-    /// Always uses the Android ID. interstitial_init_ID_IOS is not read here.
+    /// The splash interstitial's unit id for this platform.
     /// </summary>
     protected override void Initialze_Child()
     {
-        interstitial_init_IDFinal = interstitial_init_ID_Android;
+        interstitial_init_IDFinal = Application.platform == RuntimePlatform.IPhonePlayer ? interstitial_init_ID_IOS : interstitial_init_ID_Android;
     }
 
     protected override void initialize_ads_child(bool consent)
@@ -263,7 +263,6 @@ public class AdManager : AdManager_Template
 		}
 
 
-		// GameFlow_Template.i is null-checked here, but not at line 1096.
 		if (GameFlow_Template.i != null && !GameFlow_Template.i.Profile.NoAds)
         {
             Interstitial_LoadAd();
@@ -277,7 +276,7 @@ public class AdManager : AdManager_Template
 		StartCoroutine(_rewardedLoader());
 
 
-        if (!GameFlow_Template.i.Profile.NoAds)
+        if (GameFlow_Template.i == null || !GameFlow_Template.i.Profile.NoAds)
 		{
 			StartCoroutine(_InterstitialLoader());
 		}

@@ -43,7 +43,7 @@ public class Ad_Banner : Ad_Video
 	}
 	public bool Banner_Shown
 	{
-		get { return _Banner_Shown;}
+		get { return _Banner_Shown && (loading || is_loaded);}
 	}
 
 
@@ -74,7 +74,7 @@ public class Ad_Banner : Ad_Video
 	{
 		if (banner != null)
 		{
-			Banner_Destroy();
+			banner.Destroy();
 			banner = null;
 		}
 		// Width -1 with height 60. BannerSize is stored but is not used here.
@@ -93,12 +93,11 @@ public class Ad_Banner : Ad_Video
 	}
 
 	/// <summary>
-	/// True as soon as a view exists, even if it has not loaded, so LoadAd reports Loaded for any
-	/// existing banner.
+	/// True once the current view has loaded.
 	/// </summary>
 	protected override bool GetLoaded ()
 	{
-		return banner != null;
+		return banner != null && LoadSucessful;
 	}
 
 
@@ -117,9 +116,9 @@ public class Ad_Banner : Ad_Video
 			return;
 		}
 			
-		if (banner == null) 
+		if (!is_loaded) 
 		{
-            // With no view yet, this loads once with play-after set, which calls the base Show.
+            // With no loaded view, this loads once with play-after set, which calls the base Show.
             LoadAd(true, 1);
 			return;
 		}

@@ -27,7 +27,7 @@ public abstract class Ad_Video : MonoBehaviour
     Coroutine retryCouroutine;
 
     [SerializeField]
-    bool LoadSucessful;
+    protected bool LoadSucessful;
     [SerializeField]
     bool Tried;
     [SerializeField]

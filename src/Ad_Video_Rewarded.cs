@@ -73,8 +73,6 @@ public class Ad_Video_Rewarded : Ad_Video
 
         if (is_loaded)
         {
-            // Analytics and the RewardedSeen counter are updated only on this path. The delayed
-            // show through IntShowAd skips them.
             Analytics_Template.i.RewardedShow();
             GameFlow_Template.i.Profile.RewardedSeen++;
             Analytics_Template.i.RewardedReached();
@@ -92,7 +90,7 @@ public class Ad_Video_Rewarded : Ad_Video
                 {
                     
                     Trace.Log("ADS: el Rewarded no está cargado. Mostrará tras la carga");
-                    // The singleton's handler persists until IntShowAd removes it after showing.
+                    // The singleton's handler stays until IntShowAd runs and removes it.
                     RewardBasedVideoAd.Instance.OnAdLoaded += IntShowAd;
                 }
             }
@@ -106,7 +104,7 @@ public class Ad_Video_Rewarded : Ad_Video
 
     void IntShowAd(object sender, EventArgs ea)
     {
-	
+		RewardBasedVideoAd.Instance.OnAdLoaded -= IntShowAd;
 		if (!use)
 			return;
         if (NoAds)
@@ -114,9 +112,11 @@ public class Ad_Video_Rewarded : Ad_Video
 
         loading = false;
 
+        Analytics_Template.i.RewardedShow();
+        GameFlow_Template.i.Profile.RewardedSeen++;
+        Analytics_Template.i.RewardedReached();
 		Trace.Log ("ADS: Visualizando Rewarded*");
 		RewardBasedVideoAd.Instance.Show ();
-		RewardBasedVideoAd.Instance.OnAdLoaded -= IntShowAd;
     }
 
 }

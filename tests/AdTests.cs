@@ -107,6 +107,20 @@ public class AdTests : GameTest
     }
 
     [Fact]
+    public void AnOfflineBannerRetriesToTheEndAndTheNextShowOnlineLoadsIt()
+    {
+        EngineHost.SetReachability(NetworkReachability.NotReachable);
+        BootToMenu();
+        int n = Log.Count;
+        Assert.Equal(LoadAdResponse.Started, Ads.GetComponent<Ad_Banner>().LoadAd(false, 3));
+        EngineHost.Run(11);
+        Assert.Equal(3, Since(n).FindAll(l => l == "ADS: Cargando Banner...").Count);
+        EngineHost.SetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+        Ads.ShowBanner();
+        Assert.Contains("AdMob stand-in: banner banner-unit (-1x60, Bottom) loaded", Since(n));
+    }
+
+    [Fact]
     public void EachRewardedShowRewardsOnce()
     {
         BootToMenu();
