@@ -86,7 +86,7 @@ public abstract class GameFlow_Template : MonoBehaviour
     {
         get
         {
-            // OnDestroy of any GameFlow sets ApplicationIsQuitting. After that both accessors
+            // OnDestroy of the kept GameFlow sets ApplicationIsQuitting. After that both accessors
             // return null instead of searching, so shutdown code cannot find or create another
             // one.
             if (ApplicationIsQuitting)
@@ -147,6 +147,7 @@ public abstract class GameFlow_Template : MonoBehaviour
     {
         //Creamos Gameobject para testear
         GameObject gameObject = new GameObject("_TESTING_GAMEFLOW");
+        isThisInstanceTest = true;
         _instance = gameObject.AddComponent<GameFlow>();
         // The testing profile has id -1, cannot be saved and is not flagged new.
         _instance.Profile = (new Profile(-1) { ProfileName = "TESTING PROFILE", NewProfile = false, LevelHistory = GenerateDefaultLevelProfile_ForTesting(), Saveable = false });
@@ -155,7 +156,6 @@ public abstract class GameFlow_Template : MonoBehaviour
         _instance.gameBehaviour.LevelWonThreshold = 0.5f;
         _instance.gameBehaviour.LoseGameBehaviour = LoseGameBehaviourEnum.RestartLevel;
         _instance.gameBehaviour.MergeWhenLoseBehaviour = MergeWhenLoseGameBehaviourEnum.DiscardSessionBenefits;
-        isThisInstanceTest = true;
 
         _instance.InitializeLocalization();
         _instance.ThisInstanceIsTest();
@@ -195,7 +195,8 @@ public abstract class GameFlow_Template : MonoBehaviour
     }
     void OnDestroy()
     {
-        ApplicationIsQuitting = true;
+        if (_instance == this)
+            ApplicationIsQuitting = true;
     }
 
     /// <summary>
@@ -597,6 +598,10 @@ public abstract class GameFlow_Template : MonoBehaviour
     protected virtual void Awake()
     {
         ResolveSingleton();
+        // A duplicate that is being destroyed, or the testing instance (set up by
+        // GenerateTestingInstance), initializes nothing here.
+        if (instance != this || isThisInstanceTest)
+            return;
 
         // These explicit casts throw if the inspector holds an asset of another type.
         gameBehaviour = (GameBehaviour)GameBehaviourSettings;
@@ -797,8 +802,8 @@ public abstract class GameFlow_Template : MonoBehaviour
     }
     public void ChangeScene(int sceneIndex, LoadingMode Mode = LoadingMode.ASync, Action callback = null)
     {
-        var x = SceneManager.GetSceneByBuildIndex(sceneIndex);
-        string sceneName = x.name;
+        string scenePath = SceneUtility.GetScenePathByBuildIndex(sceneIndex);
+        string sceneName = Path.GetFileNameWithoutExtension(scenePath);
         Analytics_Template.i.SetScene(sceneName, "GameFlow");
         switch (Mode)
         {
@@ -1143,7 +1148,7 @@ public abstract class GameFlow_Template : MonoBehaviour
 
             FinishSession();
         }
-        ChangeScene(levelsMenuSceneName, MenuToGame_LoadingScreen);
+        ChangeScene(levelsMenuSceneName, GameToMenu_LoadingScreen);
 
     }
     #endregion
@@ -1304,10 +1309,13 @@ public abstract class GameFlow_Template : MonoBehaviour
     void OnApplicationPause(bool pause)
     {
         // Saving on pause as well as on quit matters on mobile, where a paused app can be killed
-        // without OnApplicationQuit.
+        // without OnApplicationQuit. A session that does not persist is kept for the resume.
         if (pause)
         {
-            SaveAndQuit();
+            if (GB_SessionPersists)
+                SaveAndQuit();
+            else if (Profile != null)
+                Profile.Save();
         }
     }
 
@@ -1428,7 +1436,7 @@ public abstract class GameFlow_Template : MonoBehaviour
             delta = Mathf.Abs(delta);
             for (int i = 0; i < delta; i++)
             {
-                int curr_LevelID = profile_ID - i;
+                int curr_LevelID = profile_ID - 1 - i;
                 Profile.LevelHistory.RemoveAll(x => x.Parameters.ID == curr_LevelID);
                 Trace.Log("GF: (FixDiscrepancy) Removiendo niveles: " + curr_LevelID);
             }

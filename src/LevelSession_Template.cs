@@ -288,7 +288,8 @@ public abstract class LevelSession_Template : Data<LevelSession> {
         LevelFinished = lst.LevelFinished;
         _level = lst.Level;
         _tile = lst.Tile;
-        this.LastLevelOnTile = false;
+        RatePopUpOnThisLevel = lst.RatePopUpOnThisLevel;
+        this.LastLevelOnTile = lst.LastLevelOnTile;
 
     }
 

@@ -39,6 +39,14 @@ public class Profile : Profile_Template
     }
     public Profile(Profile p) : base(p)
     {      
+        InterstitialSeen = p.InterstitialSeen;
+        RewardedSeen = p.RewardedSeen;
+        EventInterstitial = p.EventInterstitial;
+        EventLevel = p.EventLevel;
+        EventRewarded = p.EventRewarded;
+        AdShown = p.AdShown;
+        Debug = p.Debug;
+        Easy = p.Easy;
     }
 
     /// <summary>

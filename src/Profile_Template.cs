@@ -139,10 +139,15 @@ public abstract class Profile_Template : Data<Profile>
             LevelHistory.Add(new LevelProfile(level));
         }
         this.VersionCode = pt.VersionCode;
-        this.Quests = new QuestProfile();
-        _NextGiftIndex = 0;
-        CookiesSeen = false;
-        GDPRAnswer = GDPRAnswerEnum.NoAnswer;
+        this.Quests = pt.Quests;
+        _NextGiftIndex = pt._NextGiftIndex;
+        CookiesSeen = pt.CookiesSeen;
+        GDPRAnswer = pt.GDPRAnswer;
+        NoAds = pt.NoAds;
+        _firstTimeShare = pt._firstTimeShare;
+        _TutorialsCompleted = new List<string>(pt.TutorialsCompleted);
+        _LastGivenGiftTime = pt._LastGivenGiftTime;
+        UnlockTileAnimation = pt.UnlockTileAnimation;
         Currency = new SerializedCurrencyDictionary(pt.Currency);
         RatePopUpSeen = pt.RatePopUpSeen;
         this.GameBeated = pt.GameBeated;
@@ -233,9 +238,8 @@ public abstract class Profile_Template : Data<Profile>
     public virtual int GetHistory_DistinctLevelsCompleted(float threshold)
     {
         List<LevelProfile> result = null;
-        // Distinct compares LevelProfile instances, not level IDs, so repeated wins of one level
-        // can each be counted.
-        result = GetHistory_LevelsAboveBeated(threshold).Distinct().ToList();
+        // Repeated wins of one level count once.
+        result = GetHistory_LevelsAboveBeated(threshold).GroupBy(x => x.Parameters.ID).Select(g => g.First()).ToList();
         return result.Count();
     }
     public virtual LevelProfile GetHistory_MostRecentBeated(float threshold)
@@ -528,13 +532,13 @@ public abstract class Profile_Template : Data<Profile>
         return result;
     }
     /// <summary>
-    /// Uses a strict &gt;, while the tile checks use &gt;=.
+    /// Beaten at the threshold or above, as in the tile checks.
     /// </summary>
     public virtual bool GetHistory_IsLevelBeated(int levelID, GameBehaviour gb)
     {
         for (int k = 0; k < LevelHistory.Count; k++)
         {
-            if (LevelHistory[k].Beated > gb.LevelWonThreshold && LevelHistory[k].Parameters.ID == levelID)
+            if (LevelHistory[k].Beated >= gb.LevelWonThreshold && LevelHistory[k].Parameters.ID == levelID)
             {
                 return true;
             }

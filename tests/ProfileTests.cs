@@ -63,6 +63,33 @@ public class ProfileTests : GameTest
     }
 
     [Fact]
+    public void RepeatedWinsCountOnceAndAWinAtTheThresholdBeatsTheLevel()
+    {
+        Profile p = Menu();
+        p.LevelHistory.AddRange(new[] { Entry(1, 3), Entry(1, 2), Entry(2, 1, 0.5f) });
+        Assert.Equal(2, p.GetHistory_DistinctLevelsCompleted(0.5f));
+        Assert.True(p.GetHistory_IsLevelBeated(2, ScriptableObject.CreateInstance<GameBehaviour>()));
+    }
+
+    [Fact]
+    public void AModifiedProfileKeepsAllItsState()
+    {
+        Profile p = Menu();
+        p.NoAds = true;
+        p.RewardedSeen = 2;
+        p.Easy = true;
+        p.NextGiftIndex = 3;
+        p.CompleteTutorial("jump");
+        GameFlow.i.ModifyProfile(p);
+        Profile copy = GameFlow.i.Profile;
+        Assert.NotSame(p, copy);
+        Assert.Equal(GDPRAnswerEnum.Accepted, copy.GDPRAnswer);
+        Assert.True(copy.NoAds && copy.Easy && copy.IsTutorialCompleted("jump"));
+        Assert.Equal(2, copy.RewardedSeen);
+        Assert.Equal(3, copy.NextGiftIndex);
+    }
+
+    [Fact]
     public void ShareRewardsOnceAndSessionsAddTheirCoinsAndPower()
     {
         Profile p = Menu();

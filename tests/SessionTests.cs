@@ -25,6 +25,8 @@ public class SessionTests : GameTest
 
         Flow.CurrentSession.CoinsGained = 4;
         int money = Money;
+        EngineHost.Pause(true); // a short pause keeps the running session
+        EngineHost.Pause(false);
         Flow.BackToMenu();
         Assert.True(RunUntil(() => ActiveScene == "Menu", 2));
         Assert.True(RunUntil(() => Flow.CurrentSession.NewSession, 1));
@@ -53,6 +55,33 @@ public class SessionTests : GameTest
         Flow.SessionDiscard(true);
         Assert.Equal(4, Assert.Single(Flow.Profile.LevelHistory).Parameters.ID);
         Assert.Equal(money, Money);
+    }
+
+    [Fact]
+    public void MatchingTheProfileToAnEarlierSessionRemovesTheLevelsFromTheSessionsOn()
+    {
+        BootToMenu();
+        Flow.Profile.LevelHistory.AddRange(new[] { Won(1), Won(2), Won(3), Won(4) });
+        typeof(GameFlow_Template).GetMethod("FixDiscrepancy_MatchProfile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(Flow, new object[] { 3, 5 });
+        Assert.Equal(new[] { 1, 2 }, Flow.Profile.LevelHistory.ConvertAll(l => l.Parameters.ID));
+    }
+
+    [Fact]
+    public void ASecondGameFlowIsDestroyedWithoutTakingOverAndALevelPlayedAloneGetsATestingOne()
+    {
+        BootToMenu();
+        GameFlow flow = Flow;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Splash");
+        EngineHost.Run(0.1f);
+        Assert.Same(flow, Flow);
+        Assert.Single(Log.FindAll(l => l == "GF: Awake..."));
+
+        Restart();
+        int n = Log.Count;
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Level1");
+        EngineHost.Run(0.1f);
+        Assert.Equal("TESTING PROFILE", Flow.Profile.ProfileName);
+        Assert.DoesNotContain("GF: Awake...", Log.GetRange(n, Log.Count - n));
     }
 
     [Fact]

@@ -420,7 +420,6 @@ namespace UnityEngine.SceneManagement
         internal static void RaiseActiveSceneChanged(Scene previous, Scene next) { activeSceneChanged?.Invoke(previous, next); }
         internal static void ClearListeners() { activeSceneChanged = null; }
         public static Scene GetActiveScene() { return Engine.Active; }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return Engine.SceneAt(buildIndex); }
         public static void LoadScene(int sceneBuildIndex) { Engine.RequestLoad(sceneBuildIndex, false); }
         public static void LoadScene(string sceneName)
         {
@@ -432,6 +431,16 @@ namespace UnityEngine.SceneManagement
         {
             int index = Engine.IndexOf(sceneName);
             return index >= 0 ? Engine.RequestLoad(index, true) : null;
+        }
+    }
+
+    public static class SceneUtility
+    {
+        /// <summary>The path of the scene at that place in the build list, or "" past its end.</summary>
+        public static string GetScenePathByBuildIndex(int buildIndex)
+        {
+            string name = Engine.SceneAt(buildIndex).name;
+            return name == null ? "" : "Assets/Scenes/" + name + ".unity";
         }
     }
 }
