@@ -57,10 +57,12 @@ public class Bird : MonoBehaviour
     /// <summary>
     /// Stuck detection, run by InvokeRepeating every 0.2 s. The first call after a (re)start only
     /// records x; each later call requires at least 1 unit of progress since the last sample, so a
-    /// runner blocked against a wall is killed.
+    /// runner blocked against a wall is killed. A dead runner is not checked.
     /// </summary>
     public void CheckDead()
     {
+        if (isDead)
+            return;
         if (!firstCheck)
         {
             CachePosition = rb2d.gameObject.transform.position.x;
@@ -245,13 +247,15 @@ public class Bird : MonoBehaviour
     }
 
     /// <summary>
-    /// On load failure both listeners are dropped and the timeout cancelled; the respawn simply
-    /// does not happen.
+    /// On load failure both listeners are dropped, the loading indicator hidden and the timeout
+    /// cancelled; the respawn simply does not happen.
     /// </summary>
     private void OnRewardedFailedtoLoad_Listener()
     {
         AdManager_Template.i.OnRewarded_FailedToLoad -= OnRewardedFailedtoLoad_Listener;
         AdManager_Template.i.OnRewarded_Loaded -= OnRewardedLoadedListener;
+        if (Loading != null)
+            Loading.SetActive(false);
 
         if (timeOut_Cor != null)
         {
@@ -437,8 +441,8 @@ public class Bird : MonoBehaviour
     }
 
     /// <summary>
-    /// Advances the stored level, wrapping to 0 once it reaches 11, then loads scene index level +
-    /// 1.
+    /// Advances the stored level, wrapping to 0 (the first level) once it reaches 11, then loads
+    /// scene index level + 1.
     /// </summary>
     public void WinLevel()
     {
@@ -446,6 +450,7 @@ public class Bird : MonoBehaviour
         actuallvl += 1;
         if (actuallvl >= 11)
         {
+            actuallvl = 0;
             PlayerPrefs.SetInt("MyLevel", 0);
         }
         else
@@ -454,14 +459,15 @@ public class Bird : MonoBehaviour
         }
         Debug.Log("Antes de cargar compruebo cuanto vale" + GameControl.instance.GetRetry() + "y además el valor del nivel es " + actuallvl);
         // After more than 5 retries on an early level, the scene loaded is shifted by 10 and the
-        // profile marked Easy; only the scene changes, not the stored level.
-        if (GameControl.instance.GetRetry() > 5 && actuallvl < 5)
+        // profile marked Easy; only the scene changes, not the stored level. The first level has
+        // no easy variant.
+        if (GameControl.instance.GetRetry() > 5 && actuallvl > 0 && actuallvl < 5)
         {
             actuallvl += 10;
             GameFlow_Template.i.Profile.Easy = true;
         }
-        // Level-reached analytics fires once per profile.
-        if (actuallvl >= Constants.lvlToreach && !GameFlow_Template.i.Profile.EventLevel)
+        // Level-reached analytics fires once per profile, on the stored level.
+        if (PlayerPrefs.GetInt("MyLevel") >= Constants.lvlToreach && !GameFlow_Template.i.Profile.EventLevel)
         {
             if (Analytics_Template.i != null)
                 Analytics_Template.i.LevelReached();

@@ -14,6 +14,7 @@ public class backgroundMusicController : MonoBehaviour {
 		if (i != null) {
 			
 			Destroy (gameObject);
+			return;
 	} else {
 
 			i = this;

@@ -72,17 +72,21 @@ public class LevelTests : GameTest
         EngineHost.SetReachability(NetworkReachability.NotReachable);
         PlayLevel(1);
         Assert.True(RunUntil(() => Active("GameOverPanel"), 5));
+        EngineHost.Run(1);
         Assert.InRange(BirdPosition.x, 12, 14);
         Assert.Equal("Die", Bird.anim.CurrentStateName);
         Assert.True(Active("Button"));
 
         Vector3 dead = BirdPosition;
+        Find("Loading").SetActive(true); // as the video button shows it
         Bird.gotocheckpoint();
         Assert.False(Active("Button"));
         EngineHost.Run(6);
         Assert.Equal(dead, BirdPosition);
         Assert.True(Active("GameOverPanel"));
         Assert.Equal("Die", Bird.anim.CurrentStateName);
+        Assert.False(Active("Loading"), "the failed load hides the loading indicator");
+        Assert.Single(Log.FindAll(l => l == "GAME: El jugador ha muerto"));
     }
 
     [Fact]
@@ -134,10 +138,8 @@ public class LevelTests : GameTest
         win(1, 6, "Level13");
         Assert.Equal(2, PlayerPrefs.GetInt("MyLevel"));
         Assert.True(GameFlow.i.Profile.Easy);
-        PlayerPrefs.SetInt("MyLevel", 10);
-        Bird.WinLevel();
+        win(10, 6, "Level1");
         Assert.Equal(0, PlayerPrefs.GetInt("MyLevel"));
-        Assert.True(RunUntil(() => ActiveScene != "Level13", 0.5f));
     }
 
     [Fact]
