@@ -168,7 +168,7 @@ public abstract class GameFlow_Template : MonoBehaviour
 
         for (int i = 1; i <= lvl; i++)
         {
-            LevelProfile val = new LevelProfile()
+            LevelProfile levelProfile = new LevelProfile()
             {
                 Beated = 1,
                 LevelAborted = false,
@@ -176,12 +176,12 @@ public abstract class GameFlow_Template : MonoBehaviour
                 LevelStarted = DateTime.Now - TimeSpan.FromMinutes(lvl * 3 - (i - 1) * 3),
                 Parameters = DBReader.GetLevelParameters(i)
             };
-            result.Add(val);
+            result.Add(levelProfile);
         }
 
         // This extra entry repeats level 7's parameters. Its offsets are 0 and -1, so it starts
         // now and finishes one minute from now. The list ends with eleven entries.
-        LevelProfile val2 = new LevelProfile()
+        LevelProfile extraLevelProfile = new LevelProfile()
         {
             Beated = 1,
             LevelAborted = false,
@@ -189,7 +189,7 @@ public abstract class GameFlow_Template : MonoBehaviour
             LevelStarted = DateTime.Now - TimeSpan.FromMinutes(lvl * 3 - lvl * 3),
             Parameters = DBReader.GetLevelParameters(7)
         };
-        result.Add(val2);
+        result.Add(extraLevelProfile);
 
         return result;
     }
@@ -1034,13 +1034,13 @@ public abstract class GameFlow_Template : MonoBehaviour
             CurrentSession = new LevelSession(GB_SessionPersists);
 
         //Seleccionamos nivel destino
-        int z = level_id;
-        if (z == -1)
+        int level_idToLoad = level_id;
+        if (level_idToLoad == -1)
         {
             if (Profile.LevelHistory.Count == 0)
-                z = 1;
+                level_idToLoad = 1;
             else
-                z = Profile.GetNextLevel_ID(isGameScene);
+                level_idToLoad = Profile.GetNextLevel_ID(isGameScene);
         }
 
         //Decodificando tile y level relative_ID para levels menu
@@ -1049,14 +1049,14 @@ public abstract class GameFlow_Template : MonoBehaviour
             // With no relative ID the tile is taken as holding five levels. Level 12 on tile 2
             // gives 12 - 10 = 2, and with tile 0 the relative ID equals the absolute one.
             // FloorToInt of an int product changes nothing.
-            level_relative = z - Mathf.FloorToInt(tile * 5);
+            level_relative = level_idToLoad - Mathf.FloorToInt(tile * 5);
         }
 
         //Si hay una sesión y se mantiene la sesión entre juegos...
         if (GB_SessionPersists && !GB_BackFromGameDiscardsSession && !CurrentSession.NewSession && !CurrentSession.FinishedSession)
         {
             //Si el nivel al que queremos ir es diferente al de la sessión, se termina la sesión anterior
-            if (z != CurrentSession.Parameters.ID)
+            if (level_idToLoad != CurrentSession.Parameters.ID)
             {
                 Trace.Log("GF: Se ha encontrado una sesion anterior, pero es OTRO nivel, finalizamos la sesión anterior y generamos unanueva");
                 // FinishSession here drops an unfinished session without merging it; only a
@@ -1072,13 +1072,13 @@ public abstract class GameFlow_Template : MonoBehaviour
         else
             FinishSession(discardOldSession);
 
-        if (z == -2)
+        if (level_idToLoad == -2)
         {//Si NextLevel es -2 -> Game finished!
             ChangeScene(menuSceneName, GameToMenu_LoadingScreen);
             Trace.Log("GF: GoToGame llamado: No se encontrarón mas niveles, volviendo al menú...");
         }
         else
-        if (z == -3)
+        if (level_idToLoad == -3)
         {//Si NextLevel es -3 -> Que se vayan al selector de niveles
             ChangeScene(levelsMenuSceneName, GameToMenu_LoadingScreen);
             Trace.Log("GF: GoToGame llamado: No se encontrarón mas niveles, volviendo al mapa...");
@@ -1088,7 +1088,7 @@ public abstract class GameFlow_Template : MonoBehaviour
             Trace.Log("GF: GoToGame llamado: Iniciando nueva sesión y cargando siguiente nivel...");
             if (!GB_UseLevelsMenu)
                 finalLevel = false;
-            if (NumberOfLevels == z)
+            if (NumberOfLevels == level_idToLoad)
             {
                 finalLevel = false;
                 Trace.Log("ENDGAME: Se trata del ultimo nivel!");
@@ -1098,7 +1098,7 @@ public abstract class GameFlow_Template : MonoBehaviour
             // during loading.
             if (CurrentSession.NewSession)
             {
-                CurrentSession.StartSession(z, level_relative, tile, finalLevel);
+                CurrentSession.StartSession(level_idToLoad, level_relative, tile, finalLevel);
                 CurrentSession.Save();
             }
             LoadingMode levelToGame_toUse = bFromGame ? GameToGame_LoadingScreen : MenuToGame_LoadingScreen;
