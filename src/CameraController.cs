@@ -29,12 +29,12 @@ public class CameraController : MonoBehaviour
     }
     void StopCamera(){
 	}
-    public void setInvertido(bool invertidox1)
+    public void setInvertido(bool value)
     {
-        invertido = invertidox1;
+        invertido = value;
     }
-    public void setdesInvertido(bool invertidox2)
+    public void setdesInvertido(bool value)
     {
-        desinvertido = invertidox2;
+        desinvertido = value;
     }
     }

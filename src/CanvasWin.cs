@@ -14,10 +14,9 @@ public class CanvasWin : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		int a = 0;
-		a = PlayerPrefs.GetInt("MyLevel");
+		int level = PlayerPrefs.GetInt("MyLevel");
 		// The label shows the stored level plus one.
-		lvlXText.text = (a+1).ToString();
+		lvlXText.text = (level+1).ToString();
 		InvokeRepeating("ClockImage",0.1f,0.1f);
 	}
 	
