@@ -282,12 +282,10 @@ public abstract class GameFlow_Template : MonoBehaviour
     /// </summary>
     public bool IsOtherScene(string sceneName)
     {
-        string actualScene = sceneName;
-
-        return actualScene != splashSceneName &&
-            actualScene != menuSceneName &&
-            actualScene != gameSceneName &&
-            actualScene != levelsMenuSceneName;
+        return sceneName != splashSceneName &&
+            sceneName != menuSceneName &&
+            sceneName != gameSceneName &&
+            sceneName != levelsMenuSceneName;
     }
 
     #region Config Fetching
@@ -932,8 +930,7 @@ public abstract class GameFlow_Template : MonoBehaviour
         // Migration steps one version at a time. A profile at 3 with code at 5 runs AdaptGame(4)
         // then AdaptGame(5). Profile.VersionCode is raised after each call, so each step sees the
         // version it starts from. The loop variable hides the static i accessor inside this loop.
-        int VCAux = Profile.VersionCode + 1;
-        for (int i = VCAux; i <= VersionCode; i++)
+        for (int i = Profile.VersionCode + 1; i <= VersionCode; i++)
         {
             Trace.Log("GF: Adaptando Perfil: " + (i-1) + " -> " + i);
             AdaptGame(i);
@@ -985,8 +982,6 @@ public abstract class GameFlow_Template : MonoBehaviour
     }
     public virtual void GoToGame(int level_id = -1)
     {
-        bool bFromGame = isGameScene;
-
         //Decodificando tile y level relative_ID para levels menu
         int level_relative = 0;
         int tile = 0;
@@ -1014,7 +1009,7 @@ public abstract class GameFlow_Template : MonoBehaviour
     public virtual void GoToGame_Internal(int level_id, bool discardOldSession = false, int level_relative = 0, int tile = 0, bool finalLevel = false)
     {
         //End-of-game behaviour checks if should return to the first level or stay in the last one when game is beated by playing again.
-        if (((i.Profile.GameBeated && GB_EndGame_Behaviour == EndGameBehaviourEnum.Loop) || level_id == 0))
+        if ((i.Profile.GameBeated && GB_EndGame_Behaviour == EndGameBehaviourEnum.Loop) || level_id == 0)
         {
             // With a beaten game in Loop mode, or an explicit 0, play restarts at level 0 with
             // tile and relative ID cleared.
@@ -1048,8 +1043,7 @@ public abstract class GameFlow_Template : MonoBehaviour
         {
             // With no relative ID the tile is taken as holding five levels. Level 12 on tile 2
             // gives 12 - 10 = 2, and with tile 0 the relative ID equals the absolute one.
-            // FloorToInt of an int product changes nothing.
-            level_relative = level_idToLoad - Mathf.FloorToInt(tile * 5);
+            level_relative = level_idToLoad - tile * 5;
         }
 
         //Si hay una sesión y se mantiene la sesión entre juegos...
@@ -1228,9 +1222,7 @@ public abstract class GameFlow_Template : MonoBehaviour
 	public static bool CheckIfSavedFile(string SAVE_FILE)
 	{
         string savePath = Path.Combine(Application.persistentDataPath, SAVE_FILE);
-        bool exist = File.Exists(savePath);
-
-		return exist;
+		return File.Exists(savePath);
 	}
 
 	/// <summary>
@@ -1239,8 +1231,7 @@ public abstract class GameFlow_Template : MonoBehaviour
 	public static bool DeleteSavedFile(string SAVE_FILE)
 	{
         string savePath = Path.Combine(Application.persistentDataPath, SAVE_FILE);
-		bool exist = CheckIfSavedFile(SAVE_FILE);
-		if (exist)
+		if (CheckIfSavedFile(SAVE_FILE))
 		{
             File.Delete(savePath);
 			return true;
@@ -1329,7 +1320,6 @@ public abstract class GameFlow_Template : MonoBehaviour
         // Only a started, unfinished session is checked against the profile.
         if (CurrentSession.NewSession || CurrentSession.FinishedSession) return;
 
-        UnlockTileModeEnum TileMode = GB_UnlockTileMode;
         UnlockLevelModeEnum LevelMode = GB_UnlockLevelMode;
         int IDLevel = CurrentSession.Parameters.ID;
         int IDNCurr = Profile.GetNextLevel_ID(false);
@@ -1359,8 +1349,7 @@ public abstract class GameFlow_Template : MonoBehaviour
         {
             // With all levels unlocked, only the session's tile has to be unlocked.
             int IDTile = CurrentSession.Tile;
-            bool CTup = Profile.GetHistory_IsTileUnlocked(IDTile, gameBehaviour);
-            if (!CTup)
+            if (!Profile.GetHistory_IsTileUnlocked(IDTile, gameBehaviour))
             {
                 fixError = true;
             }
@@ -1369,8 +1358,7 @@ public abstract class GameFlow_Template : MonoBehaviour
         if (LevelMode == UnlockLevelModeEnum.AfterFirst && GB_UseLevelsMenu)
         {
             int IDTile = CurrentSession.Tile;
-            bool CTup = Profile.GetHistory_IsTileUnlocked(IDTile, gameBehaviour);
-            if (!CTup)
+            if (!Profile.GetHistory_IsTileUnlocked(IDTile, gameBehaviour))
             {
                 fixError = true;
             }
@@ -1380,8 +1368,7 @@ public abstract class GameFlow_Template : MonoBehaviour
                 // Min throws on an empty list, so every tile must list at least one level, and its
                 // lowest ID must be beaten.
                 int _minLevel_ID = _levels.Min();
-                bool LU = Profile.GetHistory_IsLevelBeated(_minLevel_ID, gameBehaviour);
-                if (!LU)
+                if (!Profile.GetHistory_IsLevelBeated(_minLevel_ID, gameBehaviour))
                 {
                     fixError = true;
                 }

@@ -102,7 +102,6 @@ namespace UnityEngine
         public static int Abs(int v) { return Math.Abs(v); }
         public static float Min(float a, float b) { return Math.Min(a, b); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static int FloorToInt(float v) { return (int)Math.Floor(v); }
     }
 
     public static class Random
