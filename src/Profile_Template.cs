@@ -230,25 +230,19 @@ public abstract class Profile_Template : Data<Profile>
 
     public virtual List<LevelProfile> GetHistory_LevelsAboveBeated(float threshold)
     {
-        List<LevelProfile> result = null;
         // Aborted attempts never count, whatever their score.
-        result = LevelHistory.FindAll(x => (x.Beated >= threshold && !x.LevelAborted));
-        return result;
+        return LevelHistory.FindAll(x => (x.Beated >= threshold && !x.LevelAborted));
     }
     public virtual int GetHistory_DistinctLevelsCompleted(float threshold)
     {
-        List<LevelProfile> result = null;
         // Repeated wins of one level count once.
-        result = GetHistory_LevelsAboveBeated(threshold).GroupBy(x => x.Parameters.ID).Select(g => g.First()).ToList();
-        return result.Count();
+        return GetHistory_LevelsAboveBeated(threshold).GroupBy(x => x.Parameters.ID).Count();
     }
     public virtual LevelProfile GetHistory_MostRecentBeated(float threshold)
     {
-        LevelProfile result = null;
         List<LevelProfile> levelsBeated = GetHistory_LevelsAboveBeated(threshold);
         levelsBeated = levelsBeated.OrderByDescending(x => x.LevelFinished.ToBinary()).ToList();
-        result = levelsBeated.FirstOrDefault();
-        return result;
+        return levelsBeated.FirstOrDefault();
     }
     public virtual LevelProfile GetHistory_MostRecentBeated_OnTile(int tile, float threshold)
     {
