@@ -183,7 +183,7 @@ public class BirdAtHome : MonoBehaviour
     {
 
         rb2d.AddForce(new Vector2(0, jumperForce));
-        GetComponent<Rigidbody2D>().AddTorque((-1.2f), ForceMode2D.Impulse);
+        GetComponent<Rigidbody2D>().AddTorque(-1.2f, ForceMode2D.Impulse);
         anim.Play("Jump");
         SoundSystem.i.PlayClipAlias("jump", false, 0, 0, null);
     }

@@ -37,7 +37,7 @@ public class backgroundMusicController : MonoBehaviour {
 		if (BackGroundMusicIndex >= 2) {
 			BackGroundMusicIndex = 0;
 		}
-		MusicBackground.clip = Musics[BackGroundMusicIndex] as AudioClip;
+		MusicBackground.clip = Musics[BackGroundMusicIndex];
 		BackGroundMusicIndex++;
 		PlayerPrefs.SetInt("BackGroundMusic", BackGroundMusicIndex);
 		MusicBackground.Play();
