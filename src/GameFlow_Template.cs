@@ -1322,7 +1322,7 @@ public abstract class GameFlow_Template : MonoBehaviour
 
         UnlockLevelModeEnum LevelMode = GB_UnlockLevelMode;
         int IDLevel = CurrentSession.Parameters.ID;
-        int IDNCurr = Profile.GetNextLevel_ID(false);
+        int IDNextLevel = Profile.GetNextLevel_ID(false);
 
         bool fixError = false;
         // && binds tighter than ||. This branch covers forced next-level in the levels menu, or
@@ -1330,7 +1330,7 @@ public abstract class GameFlow_Template : MonoBehaviour
         // next level.
         if (LevelMode == UnlockLevelModeEnum.NextLevelForced && GB_UseLevelsMenu || !GB_UseLevelsMenu && !GB_UseLevelSelector)
         {
-            if (IDLevel != IDNCurr)
+            if (IDLevel != IDNextLevel)
             {
                 fixError = true;
             }
@@ -1339,7 +1339,7 @@ public abstract class GameFlow_Template : MonoBehaviour
         if (LevelMode == UnlockLevelModeEnum.NextLevel && GB_UseLevelsMenu || !GB_UseLevelsMenu && GB_UseLevelSelector)
         {
             // Here the session may be at or before the profile's next level, but not past it.
-            if (IDLevel > IDNCurr)
+            if (IDLevel > IDNextLevel)
             {
                 fixError = true;
             }
@@ -1385,7 +1385,7 @@ public abstract class GameFlow_Template : MonoBehaviour
                 case FixProfileSessionDiscrepancy.DontFix:
                     break;
                 case FixProfileSessionDiscrepancy.MatchProfileToSession:
-                    FixDiscrepancy_MatchProfile(IDLevel, IDNCurr);
+                    FixDiscrepancy_MatchProfile(IDLevel, IDNextLevel);
                     break;
                 case FixProfileSessionDiscrepancy.KillSession:
                     Trace.Log("GF: Matando Sessión (FixDiscrepancy)");
