@@ -165,8 +165,8 @@ public class PopUpSettings : ScriptableObject
                 }
 
             string testString = RemoveNumbers(newName);
-            string presetString = RemoveNumbers(Prefabs[j].Alias);
-            if (testString == presetString)
+            string prefabString = RemoveNumbers(Prefabs[j].Alias);
+            if (testString == prefabString)
             {
                 aliasCounter++;
             }
